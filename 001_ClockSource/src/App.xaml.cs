@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ClockSource
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace ClockSource
+{
+    /// <summary>
+    /// Fenlato is the only member, so it is also the default value 0.
+    /// </summary>
+    public enum ThemeEnumration
+    {
+        Fenlato
+    }
+}
