@@ -179,7 +179,7 @@ namespace ClockSource
         /// additionalMessage is appended with no separator, which is why most entries end in a
         /// space. An enum value past the end of the array throws IndexOutOfRangeException.
         /// </summary>
-        public void SetBoardMessages(BoardMessages boardMessage, string additionalMessage, bool isError)
+        public void SetBoardMessages(BoardMessages boardMessage, string additionalMessage, bool isError = false)
         {
             currentMessage = messages[(int)boardMessage] + additionalMessage;
             this.isError = isError;
