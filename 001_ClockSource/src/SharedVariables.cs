@@ -110,7 +110,7 @@ namespace ClockSource
                 Properties.Settings.Default.Save();
             }
             else
-                if (!File.Exists(Environment.CurrentDirectory + @"\Exception log\Exception " + DateTime.Now.ToString("M-d-yyyy") + ".txt"))
+                if (!File.Exists(Environment.CurrentDirectory + @"/Exception log/Exception " + DateTime.Now.ToString("M-d-yyyy") + ".txt"))
                 {
                     Properties.Settings.Default["log_DayCounter"] = int.Parse(Properties.Settings.Default["log_DayCounter"].ToString()) + 1;
                     Properties.Settings.Default.Save();
@@ -137,7 +137,7 @@ namespace ClockSource
 
             traceSource = new TraceSource("Exception log file");
 
-            TraceListener = new TextWriterTraceListener(Environment.CurrentDirectory + @"\Exception log\Exception " + DateTime.Now.ToString("M-d-yyyy") + ".txt");
+            TraceListener = new TextWriterTraceListener(Environment.CurrentDirectory + @"/Exception log/Exception " + DateTime.Now.ToString("M-d-yyyy") + ".txt");
             TraceListener.WriteLine("___________________________" + DateTime.Now.ToString() + "_____________________________");
 
             traceSource.Switch = new SourceSwitch("mySwitch", "my switch");
