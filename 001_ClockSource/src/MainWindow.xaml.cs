@@ -80,8 +80,8 @@ namespace ClockSource
 
             //Start MainMonitor Thread
             sharedVariables.monitor = new Thread(() => mainMonitor());
-            // The monitor thread starts immediately but does nothing until statusConnection
-            // becomes true.
+            // The monitor thread starts immediately. Until statusConnection becomes true it only
+            // clears the status panel and shows the current board message.
             sharedVariables.monitor.Start();
         }
 
@@ -89,8 +89,9 @@ namespace ClockSource
         void mainMonitor()
         {
             // The monitor loop runs until softwareRunning is cleared or the thread is aborted.
-            // Each pass reads the sensors, runs the queued board writes, handles a pending
-            // disconnect, then flips activeThread1 and sleeps.
+            // Each pass reads the sensors and runs the queued board writes, or while not
+            // connected shows the current board message, then handles a pending disconnect,
+            // flips activeThread1 and sleeps.
             while (sharedVariables.softwareRunning)
             {
                 #region monitoring
@@ -147,6 +148,14 @@ namespace ClockSource
                     }
 
                 }
+                else
+                {
+                    PostDisplayUpdate(() =>
+                    {
+                        uc_Status.ClearStatus();
+                        DisplayBoardMessages();
+                    });
+                }
                 #endregion Monitoring
 
                 #region connection status
@@ -188,25 +197,33 @@ namespace ClockSource
                 sharedVariables.wrapper.CheckVCOVoltage(ref sharedVariables.VCOVoltage);
 
                 //Update current  monitoring  status on the display board when the async opperation complated
-                if (dispatcherOperation.Status == DispatcherOperationStatus.Completed)
-                {
-                    // A new UI update is posted only when the previous one has completed, so slow
-                    // rendering never piles up more than one pending ChangeLedStatus call.
-                    dispatcherOperation = this.Dispatcher.BeginInvoke(new Action(() =>
-                        {
-                            try
-                            {
-                                ChangeLedStatus();
-                            }
-                            catch 
-                            {
-                            }
-                        }), DispatcherPriority.Normal, null);
-                }
+                PostDisplayUpdate(ChangeLedStatus);
             }
             catch (Exception ex)
             {
                 sharedVariables.exceptionLog(ex);
+            }
+        }
+
+        /// <summary>
+        /// //Post a display update to the UI thread
+        /// </summary>
+        void PostDisplayUpdate(Action update)
+        {
+            if (dispatcherOperation.Status == DispatcherOperationStatus.Completed)
+            {
+                // A new UI update is posted only when the previous one has completed, so slow
+                // rendering never piles up more than one pending update.
+                dispatcherOperation = this.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        try
+                        {
+                            update();
+                        }
+                        catch 
+                        {
+                        }
+                    }), DispatcherPriority.Normal, null);
             }
         }
 
@@ -226,17 +243,25 @@ namespace ClockSource
                 uc_Status.UpdateVCOVoltage(sharedVariables.VCOVoltage);
 
                 //Display Board Messages
-                if (sharedVariables.currentMessage != sharedVariables.oldMessage)
-                {
-                    sharedVariables.oldMessage = sharedVariables.currentMessage;
-                    lb_ErrorDisplay.Items.Clear();
-                    lb_ErrorDisplay.Items.Add(sharedVariables.currentMessage);
-                    lb_ErrorDisplay.Foreground = sharedVariables.isError ? System.Windows.Media.Brushes.Red : System.Windows.Media.Brushes.Black;
-                }
+                DisplayBoardMessages();
             }
             catch (Exception ex)
             {
                 sharedVariables.exceptionLog(ex);
+            }
+        }
+
+        /// <summary>
+        /// //Display Board Messages
+        /// </summary>
+        void DisplayBoardMessages()
+        {
+            if (sharedVariables.currentMessage != sharedVariables.oldMessage)
+            {
+                sharedVariables.oldMessage = sharedVariables.currentMessage;
+                lb_ErrorDisplay.Items.Clear();
+                lb_ErrorDisplay.Items.Add(sharedVariables.currentMessage);
+                lb_ErrorDisplay.Foreground = sharedVariables.isError ? System.Windows.Media.Brushes.Red : System.Windows.Media.Brushes.Black;
             }
         }
 
@@ -322,6 +347,7 @@ namespace ClockSource
                         sharedVariables.statusConnection = false;
                         sharedVariables.statusDiconnect = false;
                         sharedVariables.SetBoardMessages(BoardMessages.ErrorConnection, "",true);
+                        this.Cursor = null;
                         return;
                     }
 
@@ -373,6 +399,7 @@ namespace ClockSource
 
                     //Reference clock
                     rb_InternalReferenceClock.IsChecked = (sharedVariables.ReferenceClockSource == 0) ? true : false;
+                    rb_ExternalReferenceClock.IsChecked = !rb_InternalReferenceClock.IsChecked;
 
                     // The handlers below are called with null sender and args to reuse their
                     // logic. They sync the controls and queue the same board writes the user would
@@ -422,7 +449,8 @@ namespace ClockSource
                 else
                 {
                     // On disconnect the monitor thread is aborted and replaced with a fresh one.
-                    // The new loop idles while statusConnection is false.
+                    // While statusConnection is false the new loop only clears the status panel
+                    // and shows the current board message.
                     sharedVariables.wrapper.Disconnect();
 
                     bt_Connect.Content = "Connect";
