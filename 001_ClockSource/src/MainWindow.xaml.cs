@@ -924,9 +924,9 @@ namespace ClockSource
                     sharedVariables.SetBoardMessages(BoardMessages.ErrorConnection, "", true);
                     return;
                 }
-                // While the amplitude text box has focus, both amplitude handlers return early.
-                // This keeps the text and slider from echoing changes back and forth while the
-                // user types.
+                // While the amplitude text box has focus, the slider handler returns early and the
+                // text handler applies the typed value; otherwise the text handler returns early.
+                // This keeps the text and slider from echoing changes back and forth.
                 if (sharedVariables.TextBoxStatus)
                 {
                     return;
@@ -974,7 +974,7 @@ namespace ClockSource
                     sharedVariables.SetBoardMessages(BoardMessages.ErrorConnection, "", true);
                     return;
                 }
-                if (sharedVariables.TextBoxStatus)
+                if (!sharedVariables.TextBoxStatus)
                 {
                     return;
                 }
@@ -1000,6 +1000,7 @@ namespace ClockSource
                 {
                     try
                     {
+                        sharedVariables.FMAmplitudeaLatedUpdate = sharedVariables.FMAmplitude;
                         sharedVariables.wrapper.SetFMAmplitdue(sharedVariables.FMAmplitude);
                     }
                     catch (Exception ex)
@@ -1018,8 +1019,8 @@ namespace ClockSource
 
         private void tb_FMAmplitude_GotFocus(object sender, RoutedEventArgs e)
         {
-            // This flag is shared by the slider and text handlers to suppress updates between them
-            // while the box is focused.
+            // This flag tells the slider and text handlers that the user is typing, so only the
+            // text handler applies the value while the box is focused.
             sharedVariables.TextBoxStatus = true;
         }
 
