@@ -359,11 +359,6 @@ namespace ClockSource
                     //read board SN
                     sharedVariables.boardSN = sharedVariables.wrapper.ReadBoardSN();
 
-                    // statusConnection becomes true only after the ID and serial number reads.
-                    // From this point the monitor loop starts polling and the handlers below stop
-                    // rejecting input.
-                    sharedVariables.statusConnection = true;
-
                     sharedVariables.SetBoardMessages(BoardMessages.Connected, "");
 
                     UInt64 serialNumber = sharedVariables.wrapper.ReadSerialNumber(ref sharedVariables.SerialNumber);
@@ -396,6 +391,11 @@ namespace ClockSource
                     // 1,000,000.
                     sharedVariables.ClockOut = sharedVariables.ClockOut / 100000;
                     sharedVariables.FMFrequency = sharedVariables.FMFrequency / 1000000;
+
+                    // statusConnection becomes true only after the last board read on this thread.
+                    // From this point the monitor loop starts polling and the handlers below stop
+                    // rejecting input.
+                    sharedVariables.statusConnection = true;
 
                     //Reference clock
                     rb_InternalReferenceClock.IsChecked = (sharedVariables.ReferenceClockSource == 0) ? true : false;
