@@ -365,26 +365,26 @@ namespace ClockSource
                     lbl_SerialNumber.Content = "SN: " + serialNumber.ToString("X");
 
                     #region read Board setting
-                    // Reads the current board settings back through the numbered monitor channels.
+                    // Reads the current board settings back through the monitor channels.
                     // A NaN reading becomes 0, and every value is truncated to an integer before
                     // use.
-                    sharedVariables.wrapper.Monitor(0, ref sharedVariables.TempMonitor);
+                    sharedVariables.wrapper.Monitor((byte)E_Monitor.M_ReferenceClockIn, ref sharedVariables.TempMonitor);
                     sharedVariables.ReferenceClockSource = (double.IsNaN(sharedVariables.TempMonitor)) ? 0 : (int)sharedVariables.TempMonitor;
-                    sharedVariables.wrapper.Monitor(3, ref sharedVariables.TempMonitor);
+                    sharedVariables.wrapper.Monitor((byte)E_Monitor.M_ClockOut, ref sharedVariables.TempMonitor);
                     sharedVariables.ClockOut = (double.IsNaN(sharedVariables.TempMonitor)) ? 0 : (int)sharedVariables.TempMonitor;
-                    sharedVariables.wrapper.Monitor(2, ref sharedVariables.TempMonitor);
+                    sharedVariables.wrapper.Monitor((byte)E_Monitor.M_ExternalReferenceClock, ref sharedVariables.TempMonitor);
                     sharedVariables.ExternalReferenceClock = (double.IsNaN(sharedVariables.TempMonitor)) ? 0 : (int)sharedVariables.TempMonitor;
-                    sharedVariables.wrapper.Monitor(1, ref sharedVariables.TempMonitor);
+                    sharedVariables.wrapper.Monitor((byte)E_Monitor.M_ReferenceClockOut, ref sharedVariables.TempMonitor);
                     sharedVariables.OutPutdivider = (double.IsNaN(sharedVariables.TempMonitor)) ? 0 : (int)sharedVariables.TempMonitor;
-                    sharedVariables.wrapper.Monitor(4, ref sharedVariables.TempMonitor);
+                    sharedVariables.wrapper.Monitor((byte)E_Monitor.M_FM_enable, ref sharedVariables.TempMonitor);
                     sharedVariables.FMEnable = (double.IsNaN(sharedVariables.TempMonitor)) ? 0 : (int)sharedVariables.TempMonitor;
-                    sharedVariables.wrapper.Monitor(8, ref sharedVariables.TempMonitor);
+                    sharedVariables.wrapper.Monitor((byte)E_Monitor.M_FM_Amplitude, ref sharedVariables.TempMonitor);
                     sharedVariables.FMAmplitude = (double.IsNaN(sharedVariables.TempMonitor)) ? 0 : (int)sharedVariables.TempMonitor;
-                    sharedVariables.wrapper.Monitor(6, ref sharedVariables.TempMonitor);
+                    sharedVariables.wrapper.Monitor((byte)E_Monitor.M_FM_EnableSpreadSpectrum, ref sharedVariables.TempMonitor);
                     sharedVariables.EnableDisableSpreadSpectrum = (double.IsNaN(sharedVariables.TempMonitor)) ? 0 : (int)sharedVariables.TempMonitor;
-                    sharedVariables.wrapper.Monitor(5, ref sharedVariables.TempMonitor);
+                    sharedVariables.wrapper.Monitor((byte)E_Monitor.M_FM_Frequency, ref sharedVariables.TempMonitor);
                     sharedVariables.FMFrequency = (double.IsNaN(sharedVariables.TempMonitor)) ? 0 : (int)sharedVariables.TempMonitor;
-                    sharedVariables.wrapper.Monitor(7, ref sharedVariables.TempMonitor);
+                    sharedVariables.wrapper.Monitor((byte)E_Monitor.M_FM_SpreadSpectrum, ref sharedVariables.TempMonitor);
                     sharedVariables.SpreadSpectrumValue = (double.IsNaN(sharedVariables.TempMonitor)) ? 0 : (int)sharedVariables.TempMonitor;
                     // Scales the raw readback into the units the text boxes use. For example,
                     // 243000 / 100000 gives 2.43 for Clock Out. FMFrequency is divided by
@@ -641,9 +641,9 @@ namespace ClockSource
                             // range.
                             if (expec == 1)
                             {
-                                sharedVariables.wrapper.Monitor(5, ref sharedVariables.TempMonitor);
-                                // Channel 5 is the FM frequency. Dividing by 1,000,000 gives MHz,
-                                // which selects the calibration band.
+                                sharedVariables.wrapper.Monitor((byte)E_Monitor.M_FM_Frequency, ref sharedVariables.TempMonitor);
+                                // Dividing the FM frequency by 1,000,000 gives MHz, which selects
+                                // the calibration band.
                                 sharedVariables.TempMonitor = sharedVariables.TempMonitor / 1000000;
                                 // The UI is updated only if the last posted monitor update has
                                 // finished. Otherwise the slider range is left as it is for this
@@ -795,7 +795,7 @@ namespace ClockSource
                         
                         if (expec == 1)
                         {
-                            sharedVariables.wrapper.Monitor(5, ref sharedVariables.TempMonitor);
+                            sharedVariables.wrapper.Monitor((byte)E_Monitor.M_FM_Frequency, ref sharedVariables.TempMonitor);
                             sharedVariables.TempMonitor = sharedVariables.TempMonitor / 1000000;
                             if (dispatcherOperation.Status == DispatcherOperationStatus.Completed)
                             {
@@ -1040,7 +1040,7 @@ namespace ClockSource
                     return;
                 }
                 // The checkbox maps to 1 when checked and 0 otherwise, matching the read-back
-                // value from channel 6.
+                // value from M_FM_EnableSpreadSpectrum.
                 sharedVariables.EnableDisableSpreadSpectrum = (bool)cb_EnableSperdSpectrum.IsChecked ? 1 : 0;
                 List<Thread> threadsToApplySettings = sharedVariables.activeThread1 ? sharedVariables.pendingThreads2 : sharedVariables.pendingThreads1;
                 threadsToApplySettings.Add(new Thread(() =>
