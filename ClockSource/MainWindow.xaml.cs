@@ -335,15 +335,15 @@ namespace ClockSource
                     bool isReachable = false;
                     // Connect runs on its own thread so a board that does not answer cannot block
                     // the UI for longer than the 3500 ms join timeout.
-                    Thread thread1 = new Thread(() => isReachable=sharedVariables.wrapper.Connect(sharedVariables.IP));
-                    thread1.Start();
-                    thread1.Join(3500);
+                    Thread connectThread = new Thread(() => isReachable=sharedVariables.wrapper.Connect(sharedVariables.IP));
+                    connectThread.Start();
+                    connectThread.Join(3500);
                     // A connect still running after 3500 ms is treated the same as a refused
                     // connection. The thread is aborted and the connection stays down.
-                    if (thread1.IsAlive || !isReachable)
+                    if (connectThread.IsAlive || !isReachable)
                     {
-                        thread1.Abort();
-                        thread1 = null;
+                        connectThread.Abort();
+                        connectThread = null;
                         sharedVariables.statusConnection = false;
                         sharedVariables.statusDiconnect = false;
                         sharedVariables.SetBoardMessages(BoardMessages.ErrorConnection, "",true);
@@ -635,11 +635,11 @@ namespace ClockSource
                         // off and restores the raw 0–4095 step range.
                         if (sharedVariables.FMEnable == 1 && sharedVariables.EnableCalibration)
                         {
-                            int expec = sharedVariables.wrapper.EnableFMFrequencyCalibration(ref sharedVariables.FMCalibrationMinAndMax);
+                            int calibrationResult = sharedVariables.wrapper.EnableFMFrequencyCalibration(ref sharedVariables.FMCalibrationMinAndMax);
                             // A result of 1 from EnableFMFrequencyCalibration means the returned
                             // ranges are used. Any other result falls back to the 0–4095 step
                             // range.
-                            if (expec == 1)
+                            if (calibrationResult == 1)
                             {
                                 sharedVariables.wrapper.Monitor((byte)E_Monitor.M_FM_Frequency, ref sharedVariables.TempMonitor);
                                 // Dividing the FM frequency by 1,000,000 gives MHz, which selects
@@ -783,17 +783,17 @@ namespace ClockSource
                     try
                     {
                         sharedVariables.wrapper.SetFMFrequency(sharedVariables.FMFrequency);
-                        int expec =0;
+                        int calibrationResult =0;
                         // Calibration is re-run after a frequency change only when
-                        // EnableCalibration is set. Otherwise expec stays 0 and the step range is
-                        // restored.
+                        // EnableCalibration is set. Otherwise calibrationResult stays 0 and the
+                        // step range is restored.
                         if (sharedVariables.EnableCalibration)
                         {
-                            expec = sharedVariables.wrapper.EnableFMFrequencyCalibration(ref sharedVariables.FMCalibrationMinAndMax);
+                            calibrationResult = sharedVariables.wrapper.EnableFMFrequencyCalibration(ref sharedVariables.FMCalibrationMinAndMax);
                         }
 
                         
-                        if (expec == 1)
+                        if (calibrationResult == 1)
                         {
                             sharedVariables.wrapper.Monitor((byte)E_Monitor.M_FM_Frequency, ref sharedVariables.TempMonitor);
                             sharedVariables.TempMonitor = sharedVariables.TempMonitor / 1000000;
@@ -944,9 +944,9 @@ namespace ClockSource
                     {
                         // A value equal to the last one sent is skipped, so dragging back and
                         // forth does not repeat identical writes within queued batches.
-                        if (sharedVariables.FMAmplitude != sharedVariables.FMAmplitudeaLatedUpdate)
+                        if (sharedVariables.FMAmplitude != sharedVariables.FMAmplitudeLastUpdate)
                         {
-                            sharedVariables.FMAmplitudeaLatedUpdate = sharedVariables.FMAmplitude;
+                            sharedVariables.FMAmplitudeLastUpdate = sharedVariables.FMAmplitude;
                             sharedVariables.wrapper.SetFMAmplitdue(sharedVariables.FMAmplitude);
                         }
                     }
@@ -1000,7 +1000,7 @@ namespace ClockSource
                 {
                     try
                     {
-                        sharedVariables.FMAmplitudeaLatedUpdate = sharedVariables.FMAmplitude;
+                        sharedVariables.FMAmplitudeLastUpdate = sharedVariables.FMAmplitude;
                         sharedVariables.wrapper.SetFMAmplitdue(sharedVariables.FMAmplitude);
                     }
                     catch (Exception ex)

@@ -60,7 +60,7 @@ namespace ClockSource
         public double FMFrequency = 00.0;
         public int SpreadSpectrumValue = 0;
         public int FMAmplitude = 0;
-        public int FMAmplitudeaLatedUpdate = -1;
+        public int FMAmplitudeLastUpdate = -1;
 
         public int EnableDisableSpreadSpectrum = 0;
 

@@ -71,7 +71,7 @@ namespace ClockSource
         private static extern int apiSelect_Spread_Spectrum_Frequency(byte instance, int Frequency_Selection);
  
         [DllImport(@"lib\ClockSource_API.dll", EntryPoint = "APITempRead")]
-        private static extern double apiITempRead(byte instance, int index);
+        private static extern double apiTempRead(byte instance, int index);
 
         [DllImport(@"lib\ClockSource_API.dll", EntryPoint = "APIMonitor")]
         private static extern double apiMonitor(byte instance, byte StatusID, ref double Data);
@@ -216,7 +216,7 @@ namespace ClockSource
         /// </summary>
         public double TempRead(int index)
         {
-            return apiITempRead(classInstance, index);
+            return apiTempRead(classInstance, index);
         }
         
         /// <summary>
