@@ -235,7 +235,7 @@ namespace ClockSource
             try
             {
                 //Update UC_Status VCO lock Ellipse Status
-                uc_Status.UpdateVCOLock((sharedVariables.VCOLockStatus == 1) ? true : false);
+                uc_Status.UpdateVCOLock(sharedVariables.VCOLockStatus == 1);
                 //Update UC_Status temperatures values
                 uc_Status.UpdateTemp(sharedVariables.tempStatus);
 
@@ -398,7 +398,7 @@ namespace ClockSource
                     sharedVariables.statusConnection = true;
 
                     //Reference clock
-                    rb_InternalReferenceClock.IsChecked = (sharedVariables.ReferenceClockSource == 0) ? true : false;
+                    rb_InternalReferenceClock.IsChecked = sharedVariables.ReferenceClockSource == 0;
                     rb_ExternalReferenceClock.IsChecked = !rb_InternalReferenceClock.IsChecked;
 
                     // The handlers below are called with null sender and args to reuse their
@@ -421,7 +421,7 @@ namespace ClockSource
                     //set clock
                     bt_SetCLock_Click(null, null);
                     //enable fm
-                    cb_EnableFM.IsChecked = (sharedVariables.FMEnable == 1) ? true : false;
+                    cb_EnableFM.IsChecked = sharedVariables.FMEnable == 1;
                     cb_EnableFM_Click(null, null);
                     // The FM frequency, spread spectrum and amplitude are re-applied only when FM
                     // reads back as enabled. Otherwise those controls keep whatever they showed
@@ -432,7 +432,7 @@ namespace ClockSource
                         tb_FMFrequency.Text = sharedVariables.FMFrequency.ToString();
                         bt_SetFrequency_Click(null, null);
                         //enable spread spectrum
-                        cb_EnableSperdSpectrum.IsChecked = (sharedVariables.EnableDisableSpreadSpectrum == 1) ? true : false;
+                        cb_EnableSperdSpectrum.IsChecked = sharedVariables.EnableDisableSpreadSpectrum == 1;
                         cb_EnableSperdSpectrum_Click(null, null);
                         //spread spectrum value
                         cb_SpreadSpectrum.SelectedIndex = sharedVariables.SpreadSpectrumValue;
@@ -766,7 +766,7 @@ namespace ClockSource
                     sharedVariables.SetBoardMessages(BoardMessages.ErrorConnection, "", true);
                     return;
                 }
-                if (!double.TryParse(tb_FMFrequency.Text.ToString(), out sharedVariables.FMFrequency))
+                if (!double.TryParse(tb_FMFrequency.Text, out sharedVariables.FMFrequency))
                 {
                     sharedVariables.SetBoardMessages(BoardMessages.ErrorInput, "Value is invaled", true);
                     return;
@@ -983,7 +983,7 @@ namespace ClockSource
 
                 // Text that does not parse as an integer is rejected before it reaches the slider
                 // or the board.
-                if (!int.TryParse(tb_FMAmplitude.Text.ToString(), out sharedVariables.FMAmplitude))
+                if (!int.TryParse(tb_FMAmplitude.Text, out sharedVariables.FMAmplitude))
                 {
                     sharedVariables.SetBoardMessages(BoardMessages.ErrorInput, "Value is invaled", true);
                     return;

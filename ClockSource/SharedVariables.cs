@@ -50,7 +50,7 @@ namespace ClockSource
         public bool statusConnection = false;
         public bool statusDiconnect = false;
         public double[] tempStatus = new double[2];
-        public double TempMonitor = new double();
+        public double TempMonitor = 0;
 
         public double VCOVoltage = 00.00;
         public int VCOLockStatus = 0;
